@@ -1,3 +1,5 @@
+using Microsoft.Rx.PowerShell;
+
 internal unsafe partial class Module1
 {
     [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static int ab;
@@ -14,65 +16,98 @@ internal unsafe partial class Module1
 
     [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static b.Progress.State ar;
 
+    [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static bool au;
+
+    [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static bool aw;
+
+    [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static int ax;
+
     [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static uint __exit_list_size_app_domain;
+
+    [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static uint __native_dllmain_reason = uint.MaxValue;
+
+    [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static global::__enative_startup_state __native_startup_state;
+
+    [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static uint __native_vcclrit_reason = uint.MaxValue;
 
     [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static delegate*<void> *__onexitbegin_app_domain;
 
     [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static delegate*<void> *__onexitend_app_domain;
 
+    [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static bool ba;
+
+    [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static uint be;
+
+    [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static delegate*<void> *bf;
+
+    [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static delegate*<void> *bg;
+
     [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static void *bh;
 
     [global::System.Runtime.CompilerServices.FixedAddressValueType()]internal static int bi;
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern int __CxxQueryExceptionSize();
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern int __CxxQueryExceptionSize();
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern int __CxxDetectRethrow(void *p0);
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern int __CxxDetectRethrow(void *p0);
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern int strncpy_s(sbyte *p0, uint p1, sbyte *p2, uint p3);
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern int strncpy_s(sbyte *p0, uint p1, sbyte *p2, uint p3);
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern int wcstombs_s(uint *p0, sbyte *p1, uint p2, char *p3, uint p4);
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern int wcstombs_s(uint *p0, sbyte *p1, uint p2, char *p3, uint p4);
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void __CxxUnregisterExceptionObject(void *p0, int p1);
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void __CxxUnregisterExceptionObject(void *p0, int p1);
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void delete(void *p0);
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void delete(void *p0);
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern int __CxxExceptionFilter(void *p0, void *p1, int p2, void *p3);
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern int __CxxExceptionFilter(void *p0, void *p1, int p2, void *p3);
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern int __CxxRegisterExceptionObject(void *p0, void *p1);
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern int __CxxRegisterExceptionObject(void *p0, void *p1);
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void *malloc(uint p0);
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void *malloc(uint p0);
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void free(void *p0);
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void free(void *p0);
 
-    [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig|global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void *_getFiberPtrId();
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void *_getFiberPtrId();
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void _amsg_exit(int p0);
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void _amsg_exit(int p0);
 
-    [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig|global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void __security_init_cookie();
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void __security_init_cookie();
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.StdCall, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void Sleep(uint p0);
+    [global::System.Runtime.InteropServices.DllImport("kernel32", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.StdCall, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void Sleep(uint p0);
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void fo(string p0, global::System.Exception p1);
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void fo(string p0);
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void fo(string p0);
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void fp();
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void fp();
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void _cexit();
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void fq(global::System.Exception p0, global::System.Exception p1);
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern int __FrameUnwindFilter(_EXCEPTION_POINTERS *p0);
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void fr(global::System.EventHandler p0);
+    [global::System.Runtime.InteropServices.DllImport("msvcrt", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError=true)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void terminate();
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void _cexit();
+    internal static CPSHostCore *bl(CPSHostCore *s)
+    {
+        // Every field starts cleared; the runspace is made later, on demand.
+        *s = default(CPSHostCore);
+        Module1.di(&s->mf);
+        Module1.dg(Module1.de(&s->mh), new global::System.Collections.ArrayList());
+        Module1.dm(&s->mk);
+        Module1.di(&s->mo);
+        Module1.ds(&s->mp);
+        Module1.dx(&s->mq);
+        return s;
+    }
 
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern int __FrameUnwindFilter(_EXCEPTION_POINTERS *p0);
-
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void terminate();
-
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void *_encode_pointer(void *p0);
-
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void *_decode_pointer(void *p0);
-
-    [global::System.Runtime.InteropServices.DllImport("", CallingConvention=global::System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint="", SetLastError=true)][global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)][global::System.Security.SuppressUnmanagedCodeSecurity()]public static extern void *_encoded_null();
+    internal static void bm(CPSHostCore *s)
+    {
+        if (Module1.dq(&s->mk) != ((null)))
+            Module1.dr(&s->mk).Dispose();
+        Module1.dj(&s->mf);
+        Module1.df(&s->mh);
+        Module1.dn(&s->mk);
+        Module1.dj(&s->mo);
+        Module1.dt(&s->mp);
+        Module1.dy(&s->mq);
+    }
 
     [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]internal static bool bo(CPSHostCore *s)
     {
@@ -190,6 +225,7 @@ internal unsafe partial class Module1
     internal static int cg(CPSHostCore *s)
     {
         s->mg = 0;
+        s->tv = 0;
         Module1.dh(&s->mh).Clear();
         return 0;
     }
@@ -615,6 +651,19 @@ internal unsafe partial class Module1
         return result;
     }
 
+    internal static global::System.Object cy(CPSHostCore *s, global::System.Management.Automation.PSPropertyInfo property)
+    {
+        // Some properties throw when read (Get-Process has such); their value is taken as null.
+        try
+        {
+            return property.Value;
+        }
+        catch (global::System.Exception)
+        {
+            return null;
+        }
+    }
+
     internal static global::System.String cz(CPSHostCore *s, global::System.Object value)
     {
         // Numbers, booleans and dates go through XmlConvert so the text does not depend on
@@ -664,15 +713,46 @@ internal unsafe partial class Module1
         }
     }
 
+    internal static void da(CPSHostCore *s, CPSObject obj)
+    {
+        Module1.dh(&s->mh).Add(obj);
+    }
+
+    internal static void db(CPSHostCore *s, global::System.Object error)
+    {
+        // An error item is a PSObject around an ErrorRecord; its exception gives the last-error
+        // text, and any other item gives its own text.
+        global::System.Management.Automation.ErrorRecord record = global::System.Management.Automation.PSObject.AsPSObject(error).BaseObject as global::System.Management.Automation.ErrorRecord;
+        if (record != null && record.Exception != null)
+            Module1.dc(s, record.Exception);
+        else
+            Module1.dk(&s->mo, error.ToString());
+        s->tv = s->tv + 1;
+    }
+
     internal static void dc(CPSHostCore *s, global::System.Exception err)
     {
         global::System.String message = global::System.String.Concat(err.GetType().FullName + " : ", err.Message);
         Module1.dk(&s->mo, message);
     }
 
+    internal static void dd(CPSHostCore *s)
+    {
+        if (s->ms && s->mt != ((null)))
+            s->mt(s);
+    }
+
     internal static sbyte *bk(CPSHostCore *s, global::System.String str)
     {
         return Module1.bk(str, (sbyte*)&s->tr);
+    }
+
+    internal static sbyte *bk(global::System.String str, sbyte *buffer)
+    {
+        // The text is cut at a whole character so that it and its NUL fit in the 1024 bytes.
+        global::System.Text.Encoding.UTF8.GetEncoder().Convert(global::System.MemoryExtensions.AsSpan(str ?? ""), new global::System.Span<byte>(buffer, 1023), true, out int charsUsed, out int bytesUsed, out bool completed);
+        buffer[bytesUsed] = 0;
+        return buffer;
     }
 
     [global::System.Diagnostics.DebuggerStepThrough()]internal static d *de(d *s)
@@ -893,6 +973,18 @@ internal unsafe partial class Module1
         return 0;
     }
 
+    [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]internal static bool ed()
+    {
+        // The module has a per-process part: its exit list.
+        return true;
+    }
+
+    [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]internal static bool ee()
+    {
+        // The module has no native part.
+        return false;
+    }
+
     [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]internal static bool ef()
     {
         int result;
@@ -901,6 +993,12 @@ internal unsafe partial class Module1
         else
             result = 0;
         return result != 0;
+    }
+
+    internal static void eg()
+    {
+        // The default domain is the only one, so the callback runs here directly.
+        Module1.ec(null);
     }
 
     internal static void eh()
@@ -950,6 +1048,37 @@ internal unsafe partial class Module1
         Module1.fr(new global::System.EventHandler(Module1.ey));
     }
 
+    [global::System.Diagnostics.DebuggerStepThrough()]internal static void eu(b.LanguageSupport *s)
+    {
+        Module1.dk((e*)s, (global::System.String)("The C++ module failed to load during vtable initialization.\n"));
+        Module1.ao = b.Progress.State.Started;
+        // Managed vtables need no fixing up here.
+        Module1.ao = b.Progress.State.Finished;
+        Module1.ag = global::System.AppDomain.CurrentDomain.IsDefaultAppDomain();
+        if (Module1.ag)
+            Module1.ep(s);
+        Module1.dk((e*)s, (global::System.String)("The C++ module failed to load during native initialization.\n"));
+        Module1.aj = b.Progress.State.Started;
+        if (Module1.ee())
+            Module1.aw = true;
+        Module1.aj = b.Progress.State.Finished;
+        Module1.dk((e*)s, (global::System.String)("The C++ module failed to load during process initialization.\n"));
+        Module1.ar = b.Progress.State.Started;
+        if (Module1.ed())
+        {
+            Module1._initatexit_m();
+            Module1.au = true;
+        }
+
+        Module1.ar = b.Progress.State.Finished;
+        Module1.dk((e*)s, (global::System.String)("The C++ module failed to load during appdomain initialization.\n"));
+        Module1.ae = b.Progress.State.Started;
+        Module1._initatexit_app_domain();
+        Module1.ae = b.Progress.State.Finished;
+        Module1.al = 1;
+        Module1.et(s);
+    }
+
     internal static void ev()
     {
         Module1._app_exit_callback();
@@ -968,6 +1097,12 @@ internal unsafe partial class Module1
 
         Module1.aw = false;
         return 0;
+    }
+
+    internal static void ex()
+    {
+        if (Module1.au || Module1.aw)
+            Module1.ew(null);
     }
 
     [global::System.Runtime.ConstrainedExecution.ReliabilityContract(global::System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, global::System.Runtime.ConstrainedExecution.Cer.Success)][global::System.Runtime.ConstrainedExecution.PrePrepareMethod()]internal static void ey(global::System.Object source, global::System.EventArgs arguments)
@@ -1051,6 +1186,21 @@ internal unsafe partial class Module1
         Module1.dj((e*)s);
     }
 
+    [global::System.Diagnostics.DebuggerStepThrough()]internal static void fd(delegate*<void> *begin, delegate*<void> *end)
+    {
+        // Runs an exit list last-first, skipping emptied entries, then frees it and lets go of the
+        // lock that its set-up took.
+        delegate*<void> *first = (delegate*<void>*)(Module1._decode_pointer(begin));
+        for (delegate*<void> *entry = (delegate*<void>*)(Module1._decode_pointer(end)) - 1; entry >= first; entry--)
+        {
+            if ((void*)(*entry) != Module1._encoded_null())
+                ((delegate*<void>)(Module1._decode_pointer((void*)(*entry))))();
+        }
+
+        global::System.Runtime.InteropServices.Marshal.FreeHGlobal(new global::System.IntPtr(first));
+        Module1.fl();
+    }
+
     [global::System.Diagnostics.DebuggerStepThrough()]internal static global::System.ValueType fe()
     {
         if (Module1.bh != ((null)))
@@ -1062,6 +1212,26 @@ internal unsafe partial class Module1
         {
             return null;
         }
+    }
+
+    [global::System.Diagnostics.DebuggerStepThrough()]internal static void ff(global::System.Object obj)
+    {
+        global::System.IntPtr pointer = global::System.Runtime.InteropServices.GCHandle.ToIntPtr(global::System.Runtime.InteropServices.GCHandle.Alloc(obj));
+        Module1.bh = pointer.ToPointer();
+    }
+
+    [global::System.Diagnostics.DebuggerStepThrough()]internal static global::System.Object fg()
+    {
+        global::System.ValueType handle = Module1.fe();
+        if (handle == null)
+            return null;
+        return ((global::System.Runtime.InteropServices.GCHandle)(handle)).Target;
+    }
+
+    [global::System.Diagnostics.DebuggerStepThrough()]internal static void fh()
+    {
+        global::System.Runtime.InteropServices.GCHandle.FromIntPtr(new global::System.IntPtr(Module1.bh)).Free();
+        Module1.bh = null;
     }
 
     [global::System.Diagnostics.DebuggerStepThrough()][return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]internal static bool fi()
@@ -1139,6 +1309,18 @@ internal unsafe partial class Module1
         return 1;
     }
 
+    [global::System.Diagnostics.DebuggerStepThrough()]internal static void _exit_callback()
+    {
+        if (Module1.be != 0)
+            Module1.fd(Module1.bf, Module1.bg);
+    }
+
+    [global::System.Diagnostics.DebuggerStepThrough()]internal static void _app_exit_callback()
+    {
+        if (Module1.__exit_list_size_app_domain != 0)
+            Module1.fd(Module1.__onexitbegin_app_domain, Module1.__onexitend_app_domain);
+    }
+
     [global::System.Diagnostics.DebuggerStepThrough()]internal static global::System.ModuleHandle fm()
     {
         return typeof(b.ThisModule).Module.ModuleHandle;
@@ -1152,5 +1334,20 @@ internal unsafe partial class Module1
         methodHandle = moduleHandle.ResolveMethodHandle((int)(methodToken));
         functionPointer = methodHandle.GetFunctionPointer();
         return (delegate*<void*>)(functionPointer.ToPointer());
+    }
+
+    [global::System.Runtime.CompilerServices.ModuleInitializer()]internal static void fs()
+    {
+        // Runs when the assembly loads: the module start, with its error message freed at the end.
+        b.LanguageSupport languageSupport;
+        Module1.fb(&languageSupport);
+        try
+        {
+            Module1.fa(&languageSupport);
+        }
+        finally
+        {
+            Module1.fc(&languageSupport);
+        }
     }
 }

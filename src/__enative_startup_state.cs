@@ -1,0 +1,4 @@
+internal enum __enative_startup_state
+{
+    __uninitialized
+}

@@ -1,0 +1,5 @@
+// A GCHandle to an ArrayList, kept in native memory.
+internal unsafe struct d
+{
+    internal void *__Instance;
+}

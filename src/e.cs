@@ -1,0 +1,5 @@
+// A GCHandle to a String, kept in native memory.
+internal unsafe struct e
+{
+    internal void *__Instance;
+}
