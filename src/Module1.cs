@@ -504,9 +504,18 @@ internal unsafe partial class Module1
                 // Closing the input tells the pipeline that no objects will be written to it, so
                 // the command can finish instead of waiting for input.
                 pipeline.Input.Close();
+                // The runspace lets go of the pipeline only once it has reported its final state,
+                // so that state is awaited before the next command may run.
+                global::System.Threading.ManualResetEventSlim finished = new global::System.Threading.ManualResetEventSlim(false);
+                pipeline.StateChanged += (sender, arguments) =>
+                {
+                    if (arguments.PipelineStateInfo.State == global::System.Management.Automation.Runspaces.PipelineState.Completed || arguments.PipelineStateInfo.State == global::System.Management.Automation.Runspaces.PipelineState.Failed || arguments.PipelineStateInfo.State == global::System.Management.Automation.Runspaces.PipelineState.Stopped)
+                        finished.Set();
+                };
                 pipeline.InvokeAsync();
                 if (fireResults)
                     result = Module1.cw(s, pipeline.Output, (global::System.Management.Automation.Runspaces.PipelineReader<System.Object>)(pipeline.Error));
+                finished.Wait();
             }
             catch (global::System.Exception exception)
             {
