@@ -178,8 +178,9 @@ internal unsafe partial class Module1
             CPSObject current = (CPSObject)Module1.dh(&s->mh)[s->mg];
             if (current == null)
                 return false;
-            // Only the item's index is checked here; the property index is passed through to
-            // GetProperty unchecked.
+            // A property index that cl refuses has no property to be null.
+            if (Module1.cl(s, index) != 0)
+                return false;
             return current.GetProperty(index).GetIsNull();
         }
         else
@@ -260,11 +261,10 @@ internal unsafe partial class Module1
             return 1503;
         }
 
-        // This check finds no pipeline, which means nothing can be interrupted; its message does
-        // not describe that case.
+        // No pipeline is recorded, so no command is executing and nothing can be interrupted.
         if (Module1.dv(&s->mp) == ((null)))
         {
-            Module1.dk(&s->mo, (global::System.String)("Cannot interrupt while a command is executing."));
+            Module1.dk(&s->mo, (global::System.String)("Cannot interrupt while no command is executing."));
             return 1503;
         }
 
@@ -549,9 +549,9 @@ internal unsafe partial class Module1
             while (results.EndOfPipeline == false && s->mr == false)
             {
                 global::System.Management.Automation.PSObject item = results.Read();
-                // AutomationNull marks "no object" rather than a real result, so it is skipped and
-                // nothing is added to the results list.
-                if ((object)item != (object)global::System.Management.Automation.Internal.AutomationNull.Value)
+                // A null item and AutomationNull, which marks "no object", are not real results, so
+                // they are skipped and nothing is added to the results list.
+                if ((object)item != null && (object)item != (object)global::System.Management.Automation.Internal.AutomationNull.Value)
                 {
                     CPSObject converted = Module1.cx(s, item);
                     if (converted != null)
@@ -1291,9 +1291,8 @@ internal unsafe partial class Module1
         int result = 0;
         if ((Module1.fk()) == expected)
         {
-            // 128 bytes gives room for 32 function pointers of 4 bytes each, which matches the
-            // capacity of 32 set on the next lines; with 8-byte pointers it holds only 16.
-            global::System.IntPtr memory = global::System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
+            // Room for 32 function pointers of the running size, the capacity set on the next lines.
+            global::System.IntPtr memory = global::System.Runtime.InteropServices.Marshal.AllocHGlobal(32 * sizeof(delegate*<void>));
             Module1.bf = (delegate*<void>*)(Module1._encode_pointer(memory.ToPointer()));
             // The begin and end pointers start equal, which means the exit list is empty.
             Module1.bg = Module1.bf;
@@ -1309,7 +1308,7 @@ internal unsafe partial class Module1
         bool expected = true;
         if ((Module1.fk()) == expected)
         {
-            global::System.IntPtr memory = global::System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
+            global::System.IntPtr memory = global::System.Runtime.InteropServices.Marshal.AllocHGlobal(32 * sizeof(delegate*<void>));
             Module1.__onexitbegin_app_domain = (delegate*<void>*)(Module1._encode_pointer(memory.ToPointer()));
             Module1.__onexitend_app_domain = Module1.__onexitbegin_app_domain;
             Module1.__exit_list_size_app_domain = 32;

@@ -38,7 +38,7 @@ public unsafe class HostCoreTests : IDisposable
     [Fact]
     public void RunsACommandIntoResults()
     {
-        Assert.Equal(0, Run("'text'; [pscustomobject]@{n=1; z=$null}"));
+        Assert.Equal(0, Run("'text'; $null; [pscustomobject]@{n=1; z=$null}"));
         Assert.Equal(2, Module1.bv(s));
         Assert.Equal("System.String", Item(0).GetBaseType());
         Assert.Equal("text", Item(0).GetValue());
@@ -90,6 +90,7 @@ public unsafe class HostCoreTests : IDisposable
         int a = Item(1).GetProperty(0).GetName() == "a" ? 0 : 1;
         Assert.True(Module1.ca(s, a));
         Assert.False(Module1.ca(s, 1 - a));
+        Assert.False(Module1.ca(s, 2));
         Assert.Equal(0, Module1.cl(s, 1));
         Assert.Equal(1501, Module1.cl(s, 2));
         Assert.Equal(0, Module1.cg(s));
@@ -123,6 +124,7 @@ public unsafe class HostCoreTests : IDisposable
         Assert.Equal(0, result);
         Assert.Equal(1, Module1.bv(s));
         Assert.Equal(1503, Module1.cj(s));
+        Assert.Equal("Cannot interrupt while no command is executing.", LastError());
     }
 
     [Fact]
