@@ -6,16 +6,17 @@ using Microsoft.Rx.PowerShell;
 
 unsafe
 {
-    if (args.Length == 0 || (args[0] == "--file" && args.Length < 2))
+    bool isFile = args.Length > 0 && args[0] == "--file";
+    if (args.Length == 0 || (isFile && args.Length < 2))
     {
         Console.Error.WriteLine("usage: example COMMAND | example --file PATH");
         return 2;
     }
 
-    CPSHostCore* s = (CPSHostCore*)NativeMemory.AllocZeroed((nuint)sizeof(CPSHostCore));
+    CPSHostCore* s = (CPSHostCore*)NativeMemory.Alloc((nuint)sizeof(CPSHostCore));
     Module1.bl(s);
-    IntPtr text = Marshal.StringToCoTaskMemUTF8(args[0] == "--file" ? args[1] : args[0]);
-    int result = args[0] == "--file" ? Module1.ci(s, (sbyte*)text) : Module1.ch(s, (sbyte*)text);
+    IntPtr text = Marshal.StringToCoTaskMemUTF8(isFile ? args[1] : args[0]);
+    int result = isFile ? Module1.ci(s, (sbyte*)text) : Module1.ch(s, (sbyte*)text);
     Marshal.FreeCoTaskMem(text);
 
     for (int index = 0; index < Module1.bv(s); index++)
