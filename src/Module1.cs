@@ -298,7 +298,7 @@ internal unsafe partial class Module1
             return 1503;
         }
 
-        if ((Module1.dq(&s->mk) != ((null))) && Module1.dr(&s->mk).RunspaceStateInfo.State == global::System.Management.Automation.Runspaces.RunspaceState.Opened)
+        if (Module1.dq(&s->mk) != ((null)))
             Module1.dq(&s->mk).Dispose();
         int result = 0;
         try
