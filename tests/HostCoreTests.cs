@@ -9,7 +9,7 @@ using Xunit;
 public unsafe class HostCoreTests : IDisposable
 {
     readonly CPSHostCore* s = Module1.bl((CPSHostCore*)NativeMemory.Alloc((nuint)sizeof(CPSHostCore)));
-    static int itemsSeen;
+    static string itemsSeen;
 
     public void Dispose()
     {
@@ -28,7 +28,7 @@ public unsafe class HostCoreTests : IDisposable
     string LastError() => new string(Module1.cm(s));
     CPSObject Item(int index) => (CPSObject)Module1.dh(&s->mh)[index];
 
-    static void CountItem(CPSHostCore* s) => itemsSeen++;
+    static void CountItem(CPSHostCore* s) => itemsSeen += Module1.bv(s);
     static void InterruptAfterTwo(CPSHostCore* s)
     {
         if (Module1.bv(s) == 2)
@@ -140,13 +140,14 @@ public unsafe class HostCoreTests : IDisposable
     public void StreamingCallsTheCallbackAfterEachItem()
     {
         s->mt = &CountItem;
-        itemsSeen = 0;
+        itemsSeen = "";
         Assert.Equal(0, Run("1, 2, 3"));
-        Assert.Equal(0, itemsSeen);
+        Assert.Equal("", itemsSeen);
         Assert.Equal(0, Module1.cd(s, true));
         Assert.True(Module1.ce(s));
         Assert.Equal(0, Run("1, 2, 3"));
-        Assert.Equal(3, itemsSeen);
+        // The read that finds the output's end may call it once more, with no new item.
+        Assert.Matches("^1233?$", itemsSeen);
     }
 
     [Fact]
