@@ -212,7 +212,7 @@ internal unsafe partial class Module1
 
         try
         {
-            Module1.dr(&s->mk).SessionStateProxy.SetVariable(new global::System.String(name), (global::System.Object)(new global::System.String(value)));
+            Module1.dr(&s->mk).SessionStateProxy.SetVariable(new global::System.String(name), new global::System.String(value));
         }
         catch (global::System.Exception exception)
         {
@@ -233,7 +233,7 @@ internal unsafe partial class Module1
 
     internal static int ch(CPSHostCore *s, sbyte *command)
     {
-        return Module1.cv(s, (global::System.String)(new global::System.String(command)), true);
+        return Module1.cv(s, new global::System.String(command), true);
     }
 
     internal static int ci(CPSHostCore *s, sbyte *path)
@@ -243,28 +243,28 @@ internal unsafe partial class Module1
         // location.
         if (!global::System.IO.File.Exists(fullPath))
         {
-            global::System.String message = global::System.String.Concat("Script file " + fullPath, (global::System.String)(" does not exist."));
+            global::System.String message = "Script file " + fullPath + " does not exist.";
             Module1.dk(&s->mo, message);
             return 1504;
         }
 
         // The call operator "&" runs the quoted path as a command; without it the shell would only
         // echo the quoted string back.
-        return Module1.cv(s, (global::System.String)("& " + Module1.cu(s, fullPath)), true);
+        return Module1.cv(s, "& " + Module1.cu(s, fullPath), true);
     }
 
     internal static int cj(CPSHostCore *s)
     {
         if (Module1.dq(&s->mk) == ((null)))
         {
-            Module1.dk(&s->mo, (global::System.String)("No run space is initialized."));
+            Module1.dk(&s->mo, "No run space is initialized.");
             return 1503;
         }
 
         // No pipeline is recorded, so no command is executing and nothing can be interrupted.
         if (Module1.dv(&s->mp) == ((null)))
         {
-            Module1.dk(&s->mo, (global::System.String)("Cannot interrupt while no command is executing."));
+            Module1.dk(&s->mo, "Cannot interrupt while no command is executing.");
             return 1503;
         }
 
@@ -294,7 +294,7 @@ internal unsafe partial class Module1
         // belongs to the current runspace.
         if (Module1.dq(&s->mk) != ((null)) && Module1.dv(&s->mp) != ((null)))
         {
-            Module1.dk(&s->mo, (global::System.String)("Cannot create new runspace while a command is executing."));
+            Module1.dk(&s->mo, "Cannot create new runspace while a command is executing.");
             return 1503;
         }
 
@@ -349,7 +349,7 @@ internal unsafe partial class Module1
             folder = global::System.Environment.GetFolderPath(global::System.Environment.SpecialFolder.CommonApplicationData);
         // The working location is set to the user's documents folder, or to the common application
         // data folder when the documents folder does not exist.
-        Module1.ch(s, global::System.String.Concat("set-location '" + Module1.ct(s, folder), (global::System.String)("'")), false);
+        Module1.ch(s, "set-location '" + Module1.ct(s, folder) + "'", false);
         // The setup steps run in order: location, the "more" filter, $PROFILE, and then the
         // profile scripts, which only run when the runProfiles flag (me) is set through bp.
         Module1.cp(s);
@@ -362,7 +362,7 @@ internal unsafe partial class Module1
 
     internal static void cp(CPSHostCore *s)
     {
-        Module1.ch(s, (global::System.String)("filter more { $_ | Out-Host -Paging }"), false);
+        Module1.ch(s, "filter more { $_ | Out-Host -Paging }", false);
     }
 
     internal static void cq(CPSHostCore *s)
@@ -370,7 +370,7 @@ internal unsafe partial class Module1
         // $PROFILE points to the current-user profile for this shell id, whether or not that file
         // exists.
         global::System.String profilePath = Module1.cr(s, Module1.dl(&s->mf), true);
-        Module1.dr(&s->mk).SessionStateProxy.SetVariable((global::System.String)("PROFILE"), (global::System.Object)(profilePath));
+        Module1.dr(&s->mk).SessionStateProxy.SetVariable("PROFILE", profilePath);
     }
 
     internal static global::System.String cr(CPSHostCore *s, global::System.String shellId, [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]bool currentUser)
@@ -379,13 +379,13 @@ internal unsafe partial class Module1
         if (currentUser)
         {
             folder = global::System.Environment.GetFolderPath(global::System.Environment.SpecialFolder.Personal);
-            folder = global::System.IO.Path.Combine(folder, (global::System.String)("WindowsPowershell"));
+            folder = global::System.IO.Path.Combine(folder, "WindowsPowershell");
         }
         else
         {
             folder = global::System.Environment.GetFolderPath(global::System.Environment.SpecialFolder.System);
             // The all-users profile folder is looked up under the system directory.
-            folder = global::System.IO.Path.Combine(folder, (global::System.String)("WindowsPowerShell\\v1.0\\"));
+            folder = global::System.IO.Path.Combine(folder, "WindowsPowerShell\\v1.0\\");
         }
 
         global::System.String fileName = "profile.ps1";
@@ -393,7 +393,7 @@ internal unsafe partial class Module1
         // "X_profile.ps1", and a null or empty id gives "profile.ps1".
         if (!global::System.String.IsNullOrEmpty(shellId))
         {
-            fileName = global::System.String.Concat(shellId + "_", (global::System.String)(fileName));
+            fileName = shellId + "_" + fileName;
         }
 
         return global::System.IO.Path.Combine(folder, fileName);
@@ -405,31 +405,31 @@ internal unsafe partial class Module1
         // Missing profile files are skipped; a failing profile is recorded as the last error, but
         // the remaining profiles still load.
         if (global::System.IO.File.Exists(allUsersAllShells))
-            Module1.ch(s, (global::System.String)(". " + Module1.cu(s, allUsersAllShells)), false);
+            Module1.ch(s, ". " + Module1.cu(s, allUsersAllShells), false);
         e *shellIdRoot = &s->mf;
         global::System.String allUsersThisShell = Module1.cr(s, Module1.dl(shellIdRoot), false);
         if (global::System.IO.File.Exists(allUsersThisShell))
-            Module1.ch(s, (global::System.String)(". " + Module1.cu(s, allUsersThisShell)), false);
+            Module1.ch(s, ". " + Module1.cu(s, allUsersThisShell), false);
         global::System.String currentUserAllShells = Module1.cr(s, null, true);
         if (global::System.IO.File.Exists(currentUserAllShells))
-            Module1.ch(s, (global::System.String)(". " + Module1.cu(s, currentUserAllShells)), false);
+            Module1.ch(s, ". " + Module1.cu(s, currentUserAllShells), false);
         global::System.String currentUserThisShell = Module1.cr(s, Module1.dl(shellIdRoot), true);
         if (global::System.IO.File.Exists(currentUserThisShell))
-            Module1.ch(s, (global::System.String)(". " + Module1.cu(s, currentUserThisShell)), false);
+            Module1.ch(s, ". " + Module1.cu(s, currentUserThisShell), false);
     }
 
     internal static global::System.String ct(CPSHostCore *s, global::System.String text)
     {
         // Backticks are doubled before quotes so that the doubling of quotes adds no backticks
         // that would then be escaped again; for example "it's" becomes "it''s".
-        return text.Replace((global::System.String)("`"), (global::System.String)("``")).Replace((global::System.String)("'"), (global::System.String)("''"));
+        return text.Replace("`", "``").Replace("'", "''");
     }
 
     internal static global::System.String cu(CPSHostCore *s, global::System.String text)
     {
         // Wraps the escaped text in single quotes so the shell reads it as a literal path; for
         // example C:\a'b becomes 'C:\a''b'.
-        return global::System.String.Format((global::System.String)("'{0}'"), (global::System.Object)Module1.ct(s, text));
+        return global::System.String.Format("'{0}'", Module1.ct(s, text));
     }
 
     internal static int ch(CPSHostCore *s, global::System.String command, [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]bool fireResults)
@@ -439,7 +439,7 @@ internal unsafe partial class Module1
         // refused and 1503 is returned.
         if (Module1.dv(&s->mp) != ((null)))
         {
-            Module1.dk(&s->mo, (global::System.String)("Cannot execute a new command while an existing command is executing."));
+            Module1.dk(&s->mo, "Cannot execute a new command while an existing command is executing.");
             return 1503;
         }
 
@@ -453,14 +453,14 @@ internal unsafe partial class Module1
                 // Results from the previous command are cleared first, so the results list only
                 // ever holds the output of the latest command.
                 Module1.cg(s);
-                pipeline = Module1.dr(&s->mk).CreatePipeline((global::System.String)(command), false);
+                pipeline = Module1.dr(&s->mk).CreatePipeline(command, false);
                 // Invoke is synchronous and the pipeline is never stored in the shared slot, so cj
                 // cannot interrupt a command run this way.
                 pipeline.Invoke();
                 // When fireResults is false, as for the setup and profile commands, the output is
                 // discarded and only exceptions are reported.
                 if (fireResults)
-                    result = Module1.cw(s, pipeline.Output, (global::System.Management.Automation.Runspaces.PipelineReader<System.Object>)(pipeline.Error));
+                    result = Module1.cw(s, pipeline.Output, pipeline.Error);
             }
             catch (global::System.Exception exception)
             {
@@ -471,7 +471,7 @@ internal unsafe partial class Module1
         finally
         {
             if (pipeline != ((null)))
-                ((global::System.IDisposable)(pipeline)).Dispose();
+                pipeline.Dispose();
         }
 
         return result;
@@ -482,7 +482,7 @@ internal unsafe partial class Module1
         global::System.Management.Automation.Runspaces.Pipeline pipeline = null;
         if (Module1.dv(&s->mp) != ((null)))
         {
-            Module1.dk(&s->mo, (global::System.String)("Cannot execute a new command while an existing command is executing."));
+            Module1.dk(&s->mo, "Cannot execute a new command while an existing command is executing.");
             return 1503;
         }
 
@@ -494,7 +494,7 @@ internal unsafe partial class Module1
             try
             {
                 Module1.cg(s);
-                pipeline = Module1.dr(&s->mk).CreatePipeline((global::System.String)(command), false);
+                pipeline = Module1.dr(&s->mk).CreatePipeline(command, false);
                 // The pipeline is published before it starts so that cj can stop it and so that a
                 // second command is refused while this one runs.
                 Module1.du(&s->mp, pipeline);
@@ -514,7 +514,7 @@ internal unsafe partial class Module1
                 };
                 pipeline.InvokeAsync();
                 if (fireResults)
-                    result = Module1.cw(s, pipeline.Output, (global::System.Management.Automation.Runspaces.PipelineReader<System.Object>)(pipeline.Error));
+                    result = Module1.cw(s, pipeline.Output, pipeline.Error);
                 finished.Wait();
             }
             catch (global::System.Exception exception)
@@ -532,7 +532,7 @@ internal unsafe partial class Module1
             // was running when it was called.
             s->mr = false;
             if (pipeline != ((null)))
-                ((global::System.IDisposable)(pipeline)).Dispose();
+                pipeline.Dispose();
         }
 
         return result;
@@ -618,9 +618,9 @@ internal unsafe partial class Module1
 
         CPSObject result = new CPSObject();
         if (!global::System.String.IsNullOrEmpty(typeName))
-            result.SetBaseType((global::System.String)(typeName));
+            result.SetBaseType(typeName);
         if (!global::System.String.IsNullOrEmpty(value))
-            result.SetValue((global::System.String)(value));
+            result.SetValue(value);
         global::System.Collections.Generic.IEnumerator<global::System.Management.Automation.PSPropertyInfo> enumerator = psObj.Properties.GetEnumerator();
         try
         {
@@ -633,18 +633,18 @@ internal unsafe partial class Module1
                 {
                     global::System.Object propertyValue = Module1.cy(s, property);
                     CPSProperty converted = new CPSProperty();
-                    converted.SetName((global::System.String)(property.Name));
+                    converted.SetName(property.Name);
                     // When a property value is null, its declared type name is recorded, because
                     // there is no runtime type to read.
                     if (propertyValue == null)
                     {
-                        converted.SetDataType((global::System.String)(property.TypeNameOfValue));
+                        converted.SetDataType(property.TypeNameOfValue);
                         converted.SetIsNull(true);
                     }
                     else
                     {
-                        converted.SetDataType((global::System.String)(propertyValue.GetType().ToString()));
-                        converted.SetValue((global::System.String)(Module1.cz(s, propertyValue)));
+                        converted.SetDataType(propertyValue.GetType().ToString());
+                        converted.SetValue(Module1.cz(s, propertyValue));
                     }
 
                     result.AddProperty(converted);
@@ -654,7 +654,7 @@ internal unsafe partial class Module1
         finally
         {
             if (enumerator != ((null)))
-                ((global::System.IDisposable)(enumerator)).Dispose();
+                enumerator.Dispose();
         }
 
         return result;
@@ -684,7 +684,7 @@ internal unsafe partial class Module1
             case global::System.TypeCode.DBNull:
                 // DBNull is mapped to an empty string, and cx then leaves the value unset because
                 // it skips empty strings.
-                return (global::System.String)("");
+                return "";
             case global::System.TypeCode.Boolean:
                 return global::System.Xml.XmlConvert.ToString((bool)(value));
             case global::System.TypeCode.Char:
@@ -784,7 +784,7 @@ internal unsafe partial class Module1
     {
         global::System.IntPtr pointer = new global::System.IntPtr(s->__Instance);
         global::System.Runtime.InteropServices.GCHandle handle = (global::System.Runtime.InteropServices.GCHandle)(pointer);
-        handle.Target = (global::System.Object)(t);
+        handle.Target = t;
         return s;
     }
 
@@ -814,7 +814,7 @@ internal unsafe partial class Module1
     {
         global::System.IntPtr pointer = new global::System.IntPtr(s->__Instance);
         global::System.Runtime.InteropServices.GCHandle handle = (global::System.Runtime.InteropServices.GCHandle)(pointer);
-        handle.Target = (global::System.Object)(t);
+        handle.Target = t;
         return s;
     }
 
@@ -844,7 +844,7 @@ internal unsafe partial class Module1
     {
         global::System.IntPtr pointer = new global::System.IntPtr(s->__Instance);
         global::System.Runtime.InteropServices.GCHandle handle = (global::System.Runtime.InteropServices.GCHandle)(pointer);
-        handle.Target = (global::System.Object)(t);
+        handle.Target = t;
         return s;
     }
 
@@ -881,7 +881,7 @@ internal unsafe partial class Module1
     {
         global::System.IntPtr pointer = new global::System.IntPtr(s->__Instance);
         global::System.Runtime.InteropServices.GCHandle handle = (global::System.Runtime.InteropServices.GCHandle)(pointer);
-        handle.Target = (global::System.Object)(t);
+        handle.Target = t;
         return s;
     }
 
@@ -918,7 +918,7 @@ internal unsafe partial class Module1
     {
         global::System.IntPtr pointer = new global::System.IntPtr(s->__Instance);
         global::System.Runtime.InteropServices.GCHandle handle = (global::System.Runtime.InteropServices.GCHandle)(pointer);
-        handle.Target = (global::System.Object)(t);
+        handle.Target = t;
         return s;
     }
 
@@ -978,7 +978,7 @@ internal unsafe partial class Module1
 
     internal static int ec(void *cookie)
     {
-        global::System.GC.KeepAlive((global::System.Object)(int.MaxValue));
+        global::System.GC.KeepAlive(int.MaxValue);
         return 0;
     }
 
@@ -1047,31 +1047,31 @@ internal unsafe partial class Module1
 
     internal static void ep(b.LanguageSupport *s)
     {
-        Module1.dk((e*)s, (global::System.String)("The C++ module failed to load while attempting to initialize the default appdomain.\n"));
+        Module1.dk((e*)s, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         Module1.eg();
     }
 
     [global::System.Diagnostics.DebuggerStepThrough()]internal static void et(b.LanguageSupport *s)
     {
-        Module1.dk((e*)s, (global::System.String)("The C++ module failed to load during registration for the unload events.\n"));
+        Module1.dk((e*)s, "The C++ module failed to load during registration for the unload events.\n");
         Module1.fr(new global::System.EventHandler(Module1.ey));
     }
 
     [global::System.Diagnostics.DebuggerStepThrough()]internal static void eu(b.LanguageSupport *s)
     {
-        Module1.dk((e*)s, (global::System.String)("The C++ module failed to load during vtable initialization.\n"));
+        Module1.dk((e*)s, "The C++ module failed to load during vtable initialization.\n");
         Module1.ao = b.Progress.State.Started;
         // Managed vtables need no fixing up here.
         Module1.ao = b.Progress.State.Finished;
         Module1.ag = global::System.AppDomain.CurrentDomain.IsDefaultAppDomain();
         if (Module1.ag)
             Module1.ep(s);
-        Module1.dk((e*)s, (global::System.String)("The C++ module failed to load during native initialization.\n"));
+        Module1.dk((e*)s, "The C++ module failed to load during native initialization.\n");
         Module1.aj = b.Progress.State.Started;
         if (Module1.ee())
             Module1.aw = true;
         Module1.aj = b.Progress.State.Finished;
-        Module1.dk((e*)s, (global::System.String)("The C++ module failed to load during process initialization.\n"));
+        Module1.dk((e*)s, "The C++ module failed to load during process initialization.\n");
         Module1.ar = b.Progress.State.Started;
         if (Module1.ed())
         {
@@ -1080,7 +1080,7 @@ internal unsafe partial class Module1
         }
 
         Module1.ar = b.Progress.State.Finished;
-        Module1.dk((e*)s, (global::System.String)("The C++ module failed to load during appdomain initialization.\n"));
+        Module1.dk((e*)s, "The C++ module failed to load during appdomain initialization.\n");
         Module1.ae = b.Progress.State.Started;
         Module1._initatexit_app_domain();
         Module1.ae = b.Progress.State.Finished;
@@ -1154,7 +1154,7 @@ internal unsafe partial class Module1
         System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
-            Module1.dk((e*)s, (global::System.String)("The C++ module failed to load.\n"));
+            Module1.dk((e*)s, "The C++ module failed to load.\n");
             System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
@@ -1215,7 +1215,7 @@ internal unsafe partial class Module1
         if (Module1.bh != ((null)))
         {
             global::System.IntPtr pointer = new global::System.IntPtr(Module1.bh);
-            return (global::System.ValueType)(global::System.Runtime.InteropServices.GCHandle.FromIntPtr(pointer));
+            return global::System.Runtime.InteropServices.GCHandle.FromIntPtr(pointer);
         }
         else
         {
@@ -1264,7 +1264,7 @@ internal unsafe partial class Module1
         {
             global::System.Object lockObject = new global::System.Object();
             Module1.bh = null;
-            Module1.ff((object)(lockObject));
+            Module1.ff(lockObject);
             Module1.bi = 0;
         }
 
