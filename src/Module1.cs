@@ -932,8 +932,8 @@ internal unsafe partial class Module1
     [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]internal static bool eb()
     {
         int dllMainReasonSet;
-        // A value of -1 means that no DllMain reason has been recorded.
-        if ((Module1.__native_dllmain_reason) == unchecked((global::System.UInt32)(-1)))
+        // uint.MaxValue means that no DllMain reason has been recorded.
+        if (Module1.__native_dllmain_reason == uint.MaxValue)
         {
             dllMainReasonSet = 0;
         }
@@ -949,7 +949,7 @@ internal unsafe partial class Module1
         else
         {
             int vcclritReasonSet;
-            if (Module1.__native_vcclrit_reason == unchecked((global::System.UInt32)(-1)))
+            if (Module1.__native_vcclrit_reason == uint.MaxValue)
             {
                 vcclritReasonSet = 0;
             }
@@ -996,12 +996,7 @@ internal unsafe partial class Module1
 
     [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]internal static bool ef()
     {
-        int result;
-        if (Module1.ed() && Module1.au == false || Module1.ee() && Module1.aw == false && Module1.__native_startup_state == global::__enative_startup_state.__uninitialized)
-            result = 1;
-        else
-            result = 0;
-        return result != 0;
+        return Module1.ed() && Module1.au == false || Module1.ee() && Module1.aw == false && Module1.__native_startup_state == global::__enative_startup_state.__uninitialized;
     }
 
     internal static void eg()
@@ -1245,17 +1240,7 @@ internal unsafe partial class Module1
 
     [global::System.Diagnostics.DebuggerStepThrough()][return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]internal static bool fi()
     {
-        int result;
-        if (Module1.fg() == ((null)))
-        {
-            result = 0;
-        }
-        else
-        {
-            result = 1;
-        }
-
-        return result != 0;
+        return Module1.fg() != null;
     }
 
     [global::System.Diagnostics.DebuggerStepThrough()]internal static void fj()
@@ -1287,9 +1272,8 @@ internal unsafe partial class Module1
 
     [global::System.Diagnostics.DebuggerStepThrough()]internal static int _initatexit_m()
     {
-        bool expected = true;
         int result = 0;
-        if ((Module1.fk()) == expected)
+        if (Module1.fk())
         {
             // Room for 32 function pointers of the running size, the capacity set on the next lines.
             global::System.IntPtr memory = global::System.Runtime.InteropServices.Marshal.AllocHGlobal(32 * sizeof(delegate*<void>));
@@ -1305,8 +1289,7 @@ internal unsafe partial class Module1
 
     [global::System.Diagnostics.DebuggerStepThrough()]internal static int _initatexit_app_domain()
     {
-        bool expected = true;
-        if ((Module1.fk()) == expected)
+        if (Module1.fk())
         {
             global::System.IntPtr memory = global::System.Runtime.InteropServices.Marshal.AllocHGlobal(32 * sizeof(delegate*<void>));
             Module1.__onexitbegin_app_domain = (delegate*<void>*)(Module1._encode_pointer(memory.ToPointer()));
